@@ -127,6 +127,7 @@ namespace DestinyScript
 		[SerializeField][HideInInspector]public Transform[] thumb_TFJ;	
 
 		private FVRViveHand _hand_FVRVH;// 获取手柄位置
+		float t = 0;
 
 
 		private void Awake() 
@@ -226,8 +227,6 @@ namespace DestinyScript
 			}
 			else if (_hand_FVRVH != null && _handGrap == false && _hand_FVRVH.CMode == ControlMode.Oculus)
 			{
-
-				float t = 0;
 
 				if (_hand_FVRVH.Input.TriggerFloat > 0.01f)
 				{
@@ -454,7 +453,7 @@ namespace DestinyScript
 					print("握拳" + _finger_Target_J[i].Length +"---" + _finger_Target_J[i][j].localPosition +  "--" + _finger_Target_J[i][j].localRotation.eulerAngles);
 				}
 
-				print("手指Transform_Save" + _fingerJ[i].Length);
+				print("手指Transform_Save" + _finger_Target_J[i].Length);
 			}
 
 			for (int i = 0; i < _finger_Target_V.Count; i++) 
