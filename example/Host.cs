@@ -118,6 +118,15 @@ public static class Host
         }).ToArray();
     }
 
+    // The game: the player body, then the hand's Awake (load) and Start (find its controller, hide its models).
+    public static FVRViveHand StartHand(SynoZo_FingerTracking hand, ControlMode mode)
+    {
+        FVRViveHand controller = BuildPlayerBody(mode)[hand._LeftHand ? 0 : 1];
+        hand.gameObject.SendMessage("Awake");
+        hand.gameObject.SendMessage("Start");
+        return controller;
+    }
+
     public static void Main(string[] args)
     {
         ControlMode mode = args.Length > 0 ? Enum.Parse<ControlMode>(args[0]) : ControlMode.Index;
@@ -131,7 +140,7 @@ public static class Host
         Console.WriteLine("eyes apart: " + (eyes.eyeR_Tr.position - eyes.eyeL_Tr.position).magnitude * 1000f + " mm");
 
         SynoZo_FingerTracking hand = RecordHand();
-        FVRViveHand controller = BuildPlayerBody(mode)[1];
+        FVRViveHand controller = StartHand(hand, mode);
         if (mode == ControlMode.Index)
             controller.Input = new HandInput { FingerCurl_Index = input, FingerCurl_Middle = input, FingerCurl_Ring = input, FingerCurl_Pinky = input, FingerCurl_Thumb = input };
         else if (mode == ControlMode.Oculus)
@@ -140,8 +149,6 @@ public static class Host
             hand._finger_1 = hand._finger_2 = hand._finger_3 = hand._finger_4 = hand._finger_5 = input;
         controller.Grip_Squeeze.axis = input;
 
-        hand.gameObject.SendMessage("Awake");
-        hand.gameObject.SendMessage("Start");
         for (int frame = 0; frame < 20; frame++)
             hand.gameObject.SendMessage("LateUpdate");
 

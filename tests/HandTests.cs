@@ -16,10 +16,7 @@ public class HandTests
     {
         SynoZo_FingerTracking hand = Host.RecordHand();
         hand._LeftHand = leftHand;
-        FVRViveHand controller = Host.BuildPlayerBody(mode)[leftHand ? 0 : 1];
-        hand.gameObject.SendMessage("Awake");
-        hand.gameObject.SendMessage("Start");
-        return (hand, controller);
+        return (hand, Host.StartHand(hand, mode));
     }
 
     [Fact]
