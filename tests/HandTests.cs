@@ -138,12 +138,12 @@ public class HandTests
     {
         (SynoZo_FingerTracking hand, FVRViveHand controller) = Play(ControlMode.Oculus);
         controller.Input.TriggerFloat = 0.5f;
-        controller.Grip_Squeeze.axis = 1f;
         hand.gameObject.SendMessage("LateUpdate");
         Assert.All(Angles(hand, 1), a => Assert.Equal(30f, a, 2));
         Assert.All(Angles(hand, 3), a => Assert.Equal(0f, a, 2));
 
         controller.Input.GripPressed = true;
+        controller.Grip_Squeeze.axis = 1f;
         controller.Input.AXButtonPressed = true;
         hand.gameObject.SendMessage("LateUpdate");
         Assert.All(new[] { 2, 3, 4 }.SelectMany(f => Angles(hand, f)), a => Assert.Equal(60f, a, 2));
@@ -153,8 +153,11 @@ public class HandTests
         Assert.All(Angles(hand, 0), a => Assert.InRange(a, 55f, 60.01f));
 
         controller.Input.AXButtonPressed = false;
+        controller.Input.GripPressed = false;
+        controller.Grip_Squeeze.axis = 0.5f;
         for (int frame = 0; frame < 20; frame++) hand.gameObject.SendMessage("LateUpdate");
         Assert.All(Angles(hand, 0), a => Assert.True(a < 5f || a > 359f, a.ToString()));
+        Assert.All(new[] { 2, 3, 4 }.SelectMany(f => Angles(hand, f)), a => Assert.Equal(30f, a, 2));
     }
 
     [Fact]

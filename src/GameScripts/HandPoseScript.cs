@@ -238,7 +238,7 @@ namespace DestinyScript
 					}
 				};
 
-				if (_hand_FVRVH.Input.GripPressed == true)
+				if (_hand_FVRVH.Grip_Squeeze.axis > 0.01f)
 				{
 					for (int i = 0; i < _fingerJ[1].Length; i++)
 					{
