@@ -7,8 +7,8 @@ namespace DestinyScript
     {
         SteamVR_Camera camera;
 
-        Vector3 quaterL;
-        Vector3 quaterR;
+        Vector3 eyePositionL;
+        Vector3 eyePositionR;
 
         private float eyeDistance;
         private GameObject eyeL;
@@ -39,11 +39,11 @@ namespace DestinyScript
 
         void EyesSetting()
         {
-            quaterL = camera.head.position + -camera.head.right.normalized * eyeDistance;
-            quaterR = camera.head.position + camera.head.right.normalized * eyeDistance;
+            eyePositionL = camera.head.position + -camera.head.right.normalized * eyeDistance;
+            eyePositionR = camera.head.position + camera.head.right.normalized * eyeDistance;
 
-            eyeL.transform.position = quaterL;
-            eyeR.transform.position = quaterR;
+            eyeL.transform.position = eyePositionL;
+            eyeR.transform.position = eyePositionR;
 
             eyeR.transform.SetParent(camera.head);
             eyeL.transform.SetParent(camera.head);
