@@ -262,8 +262,8 @@ namespace DestinyScript
 					}
 				};
 
-				bool Acount = _hand_FVRVH.Input.Secondary2AxisInputAxes.x >= 0.01f || _hand_FVRVH.Input.Secondary2AxisInputAxes.y >= 0.01f ? true : false;
-				if (_hand_FVRVH.Input.AXButtonPressed == true || _hand_FVRVH.Input.BYButtonPressed == true || Acount == true) 
+				bool stickPushed = _hand_FVRVH.Input.Secondary2AxisInputAxes.x >= 0.01f || _hand_FVRVH.Input.Secondary2AxisInputAxes.y >= 0.01f;
+				if (_hand_FVRVH.Input.AXButtonPressed == true || _hand_FVRVH.Input.BYButtonPressed == true || stickPushed == true) 
 				{
 					// 大拇指
                     for (int i = 0; i < _fingerJ[4].Length; i++)
