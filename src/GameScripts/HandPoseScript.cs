@@ -341,12 +341,12 @@ namespace DestinyScript
 		{
 			for (int i = 0; i < _fingers.Length; i++)
 			{
-				int GetNumber = 0;					// 用来中转统计手指骨骼数量
-				GetFingerPosfirstTransform(_fingers[i], ref GetNumber, _fingerTips[i].gameObject); // 计数手指骨
+				int boneCount = 0;					// 用来中转统计手指骨骼数量
+				CountFingerBones(_fingers[i], ref boneCount, _fingerTips[i].gameObject); // 计数手指骨
 
-				_fingers_Origin_V.Add(new Vector3[GetNumber]);
-				_finger_Origin_Q.Add(new Quaternion[GetNumber]);
-				_fingerJ.Add(new Transform[GetNumber]);
+				_fingers_Origin_V.Add(new Vector3[boneCount]);
+				_finger_Origin_Q.Add(new Quaternion[boneCount]);
+				_fingerJ.Add(new Transform[boneCount]);
 				SetFingerPosFirstTransform(_fingers[i], ref index, i, ref fingerArray);
 				fingerArray = 0;
 				recursiveJudg = 0;
@@ -383,14 +383,14 @@ namespace DestinyScript
 			}
 		}
 		// 算出手指总数
-		int GetFingerPosfirstTransform(Transform fingerObj, ref int count, GameObject k) 
+		int CountFingerBones(Transform fingerObj, ref int count, GameObject fingerTip) 
 		{
-			if (fingerObj.gameObject != k)
+			if (fingerObj.gameObject != fingerTip)
 			{
 				count++;
 				for (int i = 0; i < fingerObj.childCount; i++)
 				{
-					GetFingerPosfirstTransform(fingerObj.GetChild(i), ref count, k);
+					CountFingerBones(fingerObj.GetChild(i), ref count, fingerTip);
 				}
 			}
 			return count;
@@ -401,33 +401,33 @@ namespace DestinyScript
 		int fingerArray = 0;
 
 		static int recursiveJudg;
-		void SetFingerPosFirstTransform(Transform fingerObj, ref int a, int k, ref int fingerArray)
+		void SetFingerPosFirstTransform(Transform fingerObj, ref int index, int finger, ref int fingerArray)
 		{
  
-			if (fingerObj.gameObject != _fingerTips[k].gameObject)
+			if (fingerObj.gameObject != _fingerTips[finger].gameObject)
 			{
 				for (int i = 0; i < fingerObj.childCount; i++)
 				{
 					print("setFingerOpsValve__" + fingerObj.childCount);
-					GetFingerPoint(k, fingerObj.localPosition, fingerObj.localRotation, fingerObj, fingerArray);
+					GetFingerPoint(finger, fingerObj.localPosition, fingerObj.localRotation, fingerObj, fingerArray);
 					fingerArray++;
 					if(recursiveJudg < 1) 
 					{
 						index++;
 					}
 					recursiveJudg = 1;
-					SetFingerPosFirstTransform(fingerObj.GetChild(i), ref index, k, ref fingerArray);
+					SetFingerPosFirstTransform(fingerObj.GetChild(i), ref index, finger, ref fingerArray);
 				}
 			}
 
 		}
 
 		// 将获取的位置数据 保存到指定列表
-		void GetFingerPoint(int c, Vector3 _position, Quaternion _quaternion, Transform fingerObj_Jpoint, int fingerArray)
+		void GetFingerPoint(int finger, Vector3 _position, Quaternion _quaternion, Transform fingerObj_Jpoint, int fingerArray)
 		{
-			_fingers_Origin_V[c].SetValue(_position, fingerArray);
-			_finger_Origin_Q[c].SetValue(_quaternion, fingerArray);
-			_fingerJ[c].SetValue(fingerObj_Jpoint, fingerArray);
+			_fingers_Origin_V[finger].SetValue(_position, fingerArray);
+			_finger_Origin_Q[finger].SetValue(_quaternion, fingerArray);
+			_fingerJ[finger].SetValue(fingerObj_Jpoint, fingerArray);
 		}
 
 		[ContextMenu("Set Close Hand Pos")]
@@ -435,12 +435,12 @@ namespace DestinyScript
 		{
 			for(int i = 0; i < _fingers.Length; i++) 
 			{
-				int GetNumber = 0;					// 用来中转统计手指骨骼数量
-				GetCloseFingerPosfirstTransform(_fingers[i], ref GetNumber, _fingerTips[i].gameObject); // 计数手指骨
+				int boneCount = 0;					// 用来中转统计手指骨骼数量
+				CountCloseFingerBones(_fingers[i], ref boneCount, _fingerTips[i].gameObject); // 计数手指骨
 
-				_finger_Target_V.Add(new Vector3[GetNumber]);
-				_finger_Target_Q.Add(new Quaternion[GetNumber]);
-				_finger_Target_J.Add(new Transform[GetNumber]);
+				_finger_Target_V.Add(new Vector3[boneCount]);
+				_finger_Target_Q.Add(new Quaternion[boneCount]);
+				_finger_Target_J.Add(new Transform[boneCount]);
 				SetCloseFingerPosFirstTransform(_fingers[i], ref index_C, i, ref _close_fingerArray);
 				_close_fingerArray = 0;
 				recursiveJudg_CloseHand = 0;
@@ -474,45 +474,45 @@ namespace DestinyScript
 		}
 	
 		// 算出手指总数
-		int GetCloseFingerPosfirstTransform(Transform fingerObj, ref int count_C, GameObject k) 
+		int CountCloseFingerBones(Transform fingerObj, ref int count_C, GameObject fingerTip) 
 		{
-			if (fingerObj.gameObject != k)
+			if (fingerObj.gameObject != fingerTip)
 			{
 				count_C++;
 				for (int i = 0; i < fingerObj.childCount; i++)
 				{
-					GetCloseFingerPosfirstTransform(fingerObj.GetChild(i), ref count_C, k);
+					CountCloseFingerBones(fingerObj.GetChild(i), ref count_C, fingerTip);
 				}
 			}
 			return count_C;
 		}
 		
 		static int recursiveJudg_CloseHand;
-		void SetCloseFingerPosFirstTransform(Transform fingerObj, ref int index_C, int k, ref int _close_fingerArray1)
+		void SetCloseFingerPosFirstTransform(Transform fingerObj, ref int index_C, int finger, ref int _close_fingerArray)
 		{
  
-			if (fingerObj.gameObject != _fingerTips[k].gameObject)
+			if (fingerObj.gameObject != _fingerTips[finger].gameObject)
 			{
 				for (int i = 0; i < fingerObj.childCount; i++)
 				{
-					GetCloseFingerPoint(k, fingerObj.localPosition, fingerObj.localRotation, fingerObj, ref _close_fingerArray);
+					GetCloseFingerPoint(finger, fingerObj.localPosition, fingerObj.localRotation, fingerObj, ref _close_fingerArray);
 					_close_fingerArray++;
 					if(recursiveJudg_CloseHand < 1) 
 					{
 						index_C++;
 					}
 					recursiveJudg_CloseHand = 1;
- 					SetCloseFingerPosFirstTransform(fingerObj.GetChild(i),ref index_C, k, ref _close_fingerArray);
+ 					SetCloseFingerPosFirstTransform(fingerObj.GetChild(i),ref index_C, finger, ref _close_fingerArray);
 				}
 			}
 
 		}
 
-		private void GetCloseFingerPoint(int d, Vector3 _position, Quaternion _quaternion, Transform fingerObj_Jpoint, ref int _close_fingerArray)
+		private void GetCloseFingerPoint(int finger, Vector3 _position, Quaternion _quaternion, Transform fingerObj_Jpoint, ref int _close_fingerArray)
 		{
-			_finger_Target_V[d].SetValue(_position, _close_fingerArray);
-			_finger_Target_Q[d].SetValue(_quaternion, _close_fingerArray);
-			_finger_Target_J[d].SetValue(fingerObj_Jpoint, _close_fingerArray);
+			_finger_Target_V[finger].SetValue(_position, _close_fingerArray);
+			_finger_Target_Q[finger].SetValue(_quaternion, _close_fingerArray);
+			_finger_Target_J[finger].SetValue(fingerObj_Jpoint, _close_fingerArray);
 		}
 
 		// 保存功能
